@@ -428,6 +428,7 @@ public class GamePlay : MonoBehaviour
 
     public void MoneyBagCollection(int money)
     {
+        Score(money);
     }
 
     public void QuitGame()
