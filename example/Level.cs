@@ -9,6 +9,7 @@ public static class Level
 {
     public const float FrameLength = 0.125f;
 
+    /// <summary>Loads the level: builds its objects and runs its first frame, where Awake and Start run.</summary>
     public static GamePlay Build()
     {
         SceneManager.LoadScene("Level");
@@ -78,7 +79,17 @@ public static class Level
         game.volumeBtn.gameObject.AddComponent<Image>().sprite = game.volImg[1];
         new GameObject("Ads").AddComponent<SampleAd>();
         new GameObject("Waypoints").AddComponent<WaypointChacker>();
+        Engine.Frame(FrameLength);
         return game;
+    }
+
+    /// <summary>Runs frames of FrameLength for that many seconds.</summary>
+    public static void Run(float seconds)
+    {
+        for (int frame = (int)(seconds / FrameLength); frame > 0; frame--)
+        {
+            Engine.Frame(FrameLength);
+        }
     }
 
     static Transform Point(string name, float x, float z)

@@ -17,7 +17,6 @@ static class Program
             PlayerPrefs.SetInt(pair[0], int.Parse(pair[1]));
         }
         GamePlay game = Level.Build();
-        Engine.Frame(Level.FrameLength);
         Show(game);
         string line;
         while ((line = Console.ReadLine()) != null)
@@ -31,10 +30,7 @@ static class Program
             {
                 if (words[0] == "wait")
                 {
-                    for (int frame = (int)(float.Parse(words[1]) / Level.FrameLength); frame > 0; frame--)
-                    {
-                        Engine.Frame(Level.FrameLength);
-                    }
+                    Level.Run(float.Parse(words[1]));
                 }
                 else
                 {

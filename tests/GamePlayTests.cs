@@ -23,15 +23,6 @@ public class GamePlayTests
         PlayerPrefs.SetInt("CarIndex", carIndex);
         PlayerPrefs.SetInt("BehaviorValue", behavior);
         game = Level.Build();
-        Engine.Frame(Level.FrameLength);
-    }
-
-    void Wait(float seconds)
-    {
-        for (float t = 0; t < seconds; t += Level.FrameLength)
-        {
-            Engine.Frame(Level.FrameLength);
-        }
     }
 
     void Choose(string mission)
@@ -114,9 +105,9 @@ public class GamePlayTests
         Assert.True(tower.subMission[0].transform.GetChild(1).gameObject.activeSelf);
         Assert.Equal("0/3", game.totalNoOfCollectThings_txt.text);
         Assert.True(game.OnPlay_pnl.activeSelf);
-        Wait(1.75f);
+        Level.Run(1.75f);
         Assert.True(game.fadeInOut_pnl.activeSelf);
-        Wait(0.25f);
+        Level.Run(0.25f);
         Assert.False(game.fadeInOut_pnl.activeSelf);
     }
 
@@ -135,9 +126,9 @@ public class GamePlayTests
         Choose("CheckPoint");
         Engine.Frame(Level.FrameLength);
         Assert.Equal("02:06", game.timerTxt.text);
-        Wait(125.5f);
+        Level.Run(125.5f);
         Assert.False(game.LvlFail_pnl.activeSelf);
-        Wait(0.25f);
+        Level.Run(0.25f);
         Assert.True(game.LvlFail_pnl.activeSelf);
         Assert.False(game.OnPlay_pnl.activeSelf);
         Assert.Equal(RigidbodyConstraints.FreezeAll, Car.GetComponent<Rigidbody>().constraints);
@@ -196,14 +187,14 @@ public class GamePlayTests
         Assert.False(game.pause_btn.activeSelf);
         Assert.False(game.RCC_Canvas.activeSelf);
         Assert.False(EngineRuns);
-        Wait(5);
+        Level.Run(5);
         Assert.Equal(60, game.mission[0].myTimer[0]);
         Assert.True(game.fadeInOut_pnl.activeSelf);
         game.PauseUnPause();
         Assert.False(game.Pause_pnl.activeSelf);
         Assert.True(game.pause_btn.activeSelf);
         Assert.True(game.RCC_Canvas.activeSelf);
-        Wait(2);
+        Level.Run(2);
         Assert.Equal(58, game.mission[0].myTimer[0]);
         Assert.False(game.fadeInOut_pnl.activeSelf);
     }
@@ -230,14 +221,14 @@ public class GamePlayTests
         // Pausing and resuming leaves the engine killed.
         game.PauseUnPause();
         game.PauseUnPause();
-        Wait(61);
+        Level.Run(61);
         game.Restart();
         Assert.Equal(2, game.AdsObj.adsAsked);
         Assert.True(EngineRuns);
         Assert.Equal(60, game.mission[0].myTimer[0]);
         Assert.False(game.LvlFail_pnl.activeSelf);
         Assert.True(game.OnPlay_pnl.activeSelf);
-        Wait(1);
+        Level.Run(1);
         Assert.Equal(59, game.mission[0].myTimer[0]);
     }
 
@@ -279,7 +270,7 @@ public class GamePlayTests
         Assert.True(game.startingMission.activeSelf);
         Assert.False(game.mission[4].mainMission.activeSelf);
         Assert.False(game.OnPlay_pnl.activeSelf);
-        Wait(5);
+        Level.Run(5);
         Assert.Equal(60, game.mission[4].myTimer[0]);
     }
 
