@@ -209,12 +209,12 @@ namespace UnityEngine
         {
             Time.deltaTime = seconds * Time.timeScale;
             List<MonoBehaviour> behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
-            foreach (MonoBehaviour b in behaviours.Where(b => !b.awake).ToList())
+            foreach (MonoBehaviour b in behaviours.Where(b => !b.awake))
             {
                 b.awake = true;
                 Call(b, "Awake");
             }
-            foreach (MonoBehaviour b in behaviours.Where(b => !b.started).ToList())
+            foreach (MonoBehaviour b in behaviours.Where(b => !b.started))
             {
                 b.started = true;
                 Call(b, "Start");
