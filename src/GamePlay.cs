@@ -181,7 +181,7 @@ public class GamePlay : MonoBehaviour
             Pause_pnl.SetActive(false);
             pause_btn.SetActive(true);
             RCC_Canvas.SetActive(true);
-            PlayerCars[carIndex].GetComponent<RCC_CarControllerV3>().KillEngine();
+            PlayerCars[carIndex].GetComponent<RCC_CarControllerV3>().StartEngine();
             PlayerCars[carIndex].GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
             Time.timeScale = 1;
         }
@@ -189,10 +189,10 @@ public class GamePlay : MonoBehaviour
 
     public void ConvertTimer()
     {
-        // Example: 125.7 seconds gives "02" minutes and 5.7 seconds, which the "00" format rounds
-        // to "06", so the display reads 02:06.
+        // Example: 125.7 seconds gives "02" minutes and 5.7 seconds, floored to "05", so the
+        // display reads 02:05.
         string minutes = Mathf.Floor(mission[levelNo - 1].myTimer[mission[levelNo - 1].currentSubMission] / 60).ToString("00");
-        string seconds = (mission[levelNo - 1].myTimer[mission[levelNo - 1].currentSubMission] % 60).ToString("00");
+        string seconds = Mathf.Floor(mission[levelNo - 1].myTimer[mission[levelNo - 1].currentSubMission] % 60).ToString("00");
         timerTxt.text = minutes + ":" + seconds;
     }
 

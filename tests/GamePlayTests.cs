@@ -125,7 +125,7 @@ public class GamePlayTests
         game.mission[0].myTimer[0] = 125.75f;
         Choose("CheckPoint");
         Engine.Frame(Level.FrameLength);
-        Assert.Equal("02:06", game.timerTxt.text);
+        Assert.Equal("02:05", game.timerTxt.text);
         Level.Run(125.5f);
         Assert.False(game.LvlFail_pnl.activeSelf);
         Level.Run(0.25f);
@@ -194,6 +194,7 @@ public class GamePlayTests
         Assert.False(game.Pause_pnl.activeSelf);
         Assert.True(game.pause_btn.activeSelf);
         Assert.True(game.RCC_Canvas.activeSelf);
+        Assert.True(EngineRuns);
         Level.Run(2);
         Assert.Equal(58, game.mission[0].myTimer[0]);
         Assert.False(game.fadeInOut_pnl.activeSelf);
@@ -218,13 +219,12 @@ public class GamePlayTests
     public void RestartRefillsTheTimerAndPlaysTheSubMissionAgain()
     {
         Choose("CheckPoint");
-        // Pausing and resuming leaves the engine killed.
         game.PauseUnPause();
-        game.PauseUnPause();
+        game.Restart();
+        Assert.True(EngineRuns);
         Level.Run(61);
         game.Restart();
-        Assert.Equal(2, game.AdsObj.adsAsked);
-        Assert.True(EngineRuns);
+        Assert.Equal(3, game.AdsObj.adsAsked);
         Assert.Equal(60, game.mission[0].myTimer[0]);
         Assert.False(game.LvlFail_pnl.activeSelf);
         Assert.True(game.OnPlay_pnl.activeSelf);
