@@ -208,7 +208,7 @@ namespace UnityEngine
         public static void Frame(float seconds)
         {
             Time.deltaTime = seconds * Time.timeScale;
-            List<MonoBehaviour> behaviours = objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            List<MonoBehaviour> behaviours = Object.FindObjectsOfType(typeof(MonoBehaviour)).Cast<MonoBehaviour>().Where(b => b.enabled).ToList();
             foreach (MonoBehaviour b in behaviours.Where(b => !b.awake))
             {
                 b.awake = true;
