@@ -403,7 +403,6 @@ public class GamePlay : MonoBehaviour
         PlayerCars[carIndex].transform.position = mission[levelNo - 1].playerPosition[mission[levelNo - 1].currentSubMission].position;
         PlayerCars[carIndex].transform.rotation = mission[levelNo - 1].playerPosition[mission[levelNo - 1].currentSubMission].rotation;
 
-        Transform[] specialObject = mission[levelNo - 1].subMission[mission[levelNo - 1].currentSubMission].GetComponentsInChildren<Transform>();
         int children = mission[levelNo - 1].subMission[mission[levelNo - 1].currentSubMission].gameObject.transform.childCount;
 
         // Reactivates only the direct children of the sub-mission, so a replay shows every
