@@ -403,13 +403,13 @@ public class GamePlay : MonoBehaviour
         PlayerCars[carIndex].transform.position = mission[levelNo - 1].playerPosition[mission[levelNo - 1].currentSubMission].position;
         PlayerCars[carIndex].transform.rotation = mission[levelNo - 1].playerPosition[mission[levelNo - 1].currentSubMission].rotation;
 
-        int children = mission[levelNo - 1].subMission[mission[levelNo - 1].currentSubMission].gameObject.transform.childCount;
+        int children = mission[levelNo - 1].subMission[mission[levelNo - 1].currentSubMission].transform.childCount;
 
         // Reactivates only the direct children of the sub-mission, so a replay shows every
         // collectible again. Deeper objects keep whatever state they had.
         for (int i = 0; i < children; ++i)
         {
-            mission[levelNo - 1].subMission[mission[levelNo - 1].currentSubMission].gameObject.transform.GetChild(i).gameObject.SetActive(true);
+            mission[levelNo - 1].subMission[mission[levelNo - 1].currentSubMission].transform.GetChild(i).gameObject.SetActive(true);
         }
 
     }
